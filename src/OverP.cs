@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OverP : MonoBehaviour {
+
+    public UICtrl ui;
+
+    private void aniOver()
+    {
+        ui.startShowScore();
+    }
+}
