@@ -11,7 +11,7 @@ using System.Collections.Generic;
 /// </summary>
 public class LoadMyAd : MonoBehaviour {
 
-    private const string fileUrl = "http://203.0.113.10/lv1/cube/";
+    public string fileUrl = "http://203.0.113.10/lv1/cube/";
 
     WWW www ;
 
