@@ -32,6 +32,9 @@ public class UICtrl : MonoBehaviour {
         // Game-over state is cleared whenever this menu starts.
         AudioManager.Instance.Play("bg");
         Global.gameOver = false;
+        // Signs the player in once, so the leaderboard can show.
+        if (!Social.localUser.authenticated)
+            Social.localUser.Authenticate(success => print("signed in: " + success));
 
         goBtn.onClick.AddListener(clickGo);
         topBtn.onClick.AddListener(showGameCenter);

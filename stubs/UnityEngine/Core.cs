@@ -195,7 +195,7 @@ namespace UnityEngine
     /// <summary>The engine's host part: the scene's objects, the frame loop and scene loading.</summary>
     public static class Engine
     {
-        internal static readonly List<GameObject> objects = new List<GameObject>();
+        public static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<(float at, Object o)> doomed = new List<(float, Object)>();
         internal static int frame;
         internal static string pending;

@@ -143,7 +143,6 @@ namespace UnityEngine
         public void Authenticate(Action<bool> callback)
         {
             authenticated = true;
-            Console.WriteLine("[social] signed in");
             callback(true);
         }
     }
