@@ -18,6 +18,7 @@ namespace DG.Tweening
         internal float duration, elapsed;
         internal bool relative, started;
         internal UnityEngine.Object target;
+        readonly int born = Engine.frame;
         int loops = 1;
         LoopType loopType;
         TweenCallback onComplete;
@@ -53,7 +54,7 @@ namespace DG.Tweening
             {
                 // A tween whose target is destroyed is killed.
                 if (t.target is not null && t.target == null) active.Remove(t);
-                else if (t.Advance(dt))
+                else if (t.born < Engine.frame && t.Advance(dt))
                 {
                     active.Remove(t);
                     t.onComplete?.Invoke();

@@ -128,6 +128,7 @@ public class GameTests
         Play.Start(seed: seed);
         Play.Do("click go", "wait " + wait, "tap");
         Play.UntilGameOver();
+        Engine.Frame();
         Transform player = Play.T("Player");
         Transform cube = Play.All("road(Clone)")[5].transform.GetChild(0);
         float x = cube.position.x;
@@ -178,7 +179,7 @@ public class GameTests
         Play.Start(seed: 6);
         GameObject lane1 = Play.All("road(Clone)")[0];
         Play.Do("click go", "wait 1", "tap", "wait 0.5", "tap", "wait 0.5", "tap", "wait 0.2");
-        Assert.InRange(lane1.transform.position.z, -12.5f, 0);
+        Assert.InRange(lane1.transform.position.z, -12.5f, 2.4f);
         Play.Do("wait 0.5");
         Assert.True(lane1 == null);
         Assert.Equal(Enumerable.Range(2, 10).Select(i => i * 2.5f), Play.All("road(Clone)").Select(r => r.transform.position.z));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -15,7 +16,7 @@ static class Play
 {
     public static StringWriter Out;
 
-    public static void Start(string scene = "Game", int seed = 1, Action setup = null)
+    public static void Start(string scene = "Game", int seed = 1, Action setup = null, string adServer = null)
     {
         Global.isFirst = true;
         Global.showMyAd = Global.gameOver = Global.pause = false;
@@ -23,10 +24,11 @@ static class Play
         Time.time = 0;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "cube-game-tests");
         if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
-        Application.internetReachability = NetworkReachability.NotReachable;
+        Application.internetReachability = adServer == null ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         UnityEngine.Random.InitState(seed);
         Console.SetOut(Out = new StringWriter());
         Program.Start(scene);
+        if (adServer != null) Find("Canvas").GetComponent<LoadMyAd>().fileUrl = adServer;
         setup?.Invoke();
         Engine.Frame();
     }
@@ -75,6 +77,7 @@ sealed class AdServer : IDisposable
 {
     readonly HttpListener listener = new HttpListener();
     public readonly string Url;
+    public readonly List<string> Asked = new List<string>();
 
     public AdServer(string list)
     {
@@ -90,6 +93,7 @@ sealed class AdServer : IDisposable
             while (listener.IsListening)
             {
                 HttpListenerContext c = listener.GetContext();
+                Asked.Add(c.Request.Url.PathAndQuery);
                 string file = Folder + c.Request.Url.AbsolutePath;
                 byte[] body = file.EndsWith("sys_advertise.txt") ? list?.Select(ch => (byte)ch).ToArray()
                     : File.Exists(file) ? File.ReadAllBytes(file) : null;

@@ -197,7 +197,7 @@ namespace UnityEngine
     {
         public static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<(float at, Object o)> doomed = new List<(float, Object)>();
-        internal static int frame;
+        internal static int frame { get; private set; }
         internal static string pending;
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
