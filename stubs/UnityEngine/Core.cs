@@ -34,7 +34,12 @@ namespace UnityEngine
         }
 
         public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-        public void SetActive(bool value) => activeSelf = value;
+        // Deactivating an object stops the coroutines under it, as in Unity.
+        public void SetActive(bool value)
+        {
+            activeSelf = value;
+            if (!value) foreach (MonoBehaviour m in GetComponentsInChildren<MonoBehaviour>()) m.routines.Clear();
+        }
         public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() where T : class => transform.Walk().SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
 
