@@ -88,13 +88,14 @@ sealed class AdServer : IDisposable
         Url = "http://127.0.0.1:" + port + "/lv1/cube/";
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
+        string folder = Folder;
         Task.Run(() =>
         {
             while (listener.IsListening)
             {
                 HttpListenerContext c = listener.GetContext();
                 Asked.Add(c.Request.Url.PathAndQuery);
-                string file = Folder + c.Request.Url.AbsolutePath;
+                string file = folder + c.Request.Url.AbsolutePath;
                 byte[] body = file.EndsWith("sys_advertise.txt") ? list?.Select(ch => (byte)ch).ToArray()
                     : File.Exists(file) ? File.ReadAllBytes(file) : null;
                 c.Response.StatusCode = body == null ? 404 : 200;
