@@ -9,6 +9,7 @@ public class Jump : MonoBehaviour {
     private float distanceToTarget;
     bool move;
     bool isUp = true;
+    Sequence seq;
 
     // Use this for initialization
     void Start () {
@@ -34,13 +35,14 @@ public class Jump : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        if (Input.GetButtonUp("Fire1"))
+        // A release during a jump is ignored, so jumps never overlap.
+        if (Input.GetButtonUp("Fire1") && (seq == null || !seq.IsActive()))
         {
             // The peak is 1.5 ahead at y 2 and the landing 3 ahead at y 1. Each leg takes 0.2 s,
             // and x is forced to 0.
             topPos = new Vector3(0, 2, transform.position.z + 1.5f);
             targetPos = new Vector3(0, 1, transform.position.z + 3);
-            Sequence seq = DOTween.Sequence();
+            seq = DOTween.Sequence();
             seq.Append(transform.DOMove(topPos, 0.2f));
             seq.Append(transform.DOMove(targetPos, 0.2f));
             seq.OnComplete(moveOver);

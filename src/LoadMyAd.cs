@@ -215,11 +215,11 @@ public class LoadMyAd : MonoBehaviour {
     {
         www = new WWW(u);
         yield return www;
-        // A failed image load leaves the ad panel hidden and does not call closeAd, so the banner
-        // is not created on this path.
+        // A failed image load closes the ad, so the banner is still created.
         if (www.error != null)
         {
             print("error");
+            closeAd();
         }
         else
         {

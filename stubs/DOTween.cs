@@ -30,6 +30,7 @@ namespace DG.Tweening
         }
 
         public float Duration() => duration;
+        public bool IsActive() => active.Contains(this);
         public Tween SetRelative() { relative = true; return this; }
         public Tween SetLoops(int loops, LoopType loopType = LoopType.Restart) { this.loops = loops; this.loopType = loopType; return this; }
         public Tween OnComplete(TweenCallback action) { onComplete = action; return this; }

@@ -67,14 +67,15 @@ public class AdTests
     }
 
     [Fact]
-    public void A_picture_that_fails_to_load_shows_neither_the_ad_nor_the_banner()
+    public void A_picture_that_fails_to_load_closes_the_ad_and_shows_the_banner()
     {
         using AdServer server = new AdServer(Header + "ad_admob\tad_09.png\thttps://example.com/x\t1\n");
         Play.Start(adServer: server.Url);
         Play.Do("wait 0.1");
         string said = Play.Said();
-        Assert.Contains("\nerror\n", said);
-        Assert.DoesNotContain("[admob]", said);
+        Assert.Contains("\nerror\n-----click--------\n", said);
+        Assert.Contains("[admob] banner", said);
+        Assert.True(Global.showMyAd);
         Assert.Null(Play.Find("selfAd"));
     }
 
