@@ -24,7 +24,7 @@ public class RemoveTxt : MonoBehaviour {
     {
         // numList[10] is placed at the origin. Digit images 0 to 9 follow, starting 0.18 units to
         // the right, each one advanced by the width of the previous sprite.
-        GameObject add = (GameObject)Instantiate(numList[10]);
+        GameObject add = Instantiate(numList[10]);
         add.transform.SetParent(transform);
         add.transform.position = transform.position;
 
@@ -34,7 +34,7 @@ public class RemoveTxt : MonoBehaviour {
         for (int i = 0; i < addc.Length; i++)
         {
             int num = int.Parse(addc[i].ToString());
-            GameObject tempN = (GameObject)Instantiate(numList[num]);
+            GameObject tempN = Instantiate(numList[num]);
             tempN.transform.SetParent(transform);
 
             SpriteRenderer spr = tempN.GetComponent<SpriteRenderer>();

@@ -170,7 +170,7 @@ public class UICtrl : MonoBehaviour {
         {
             int num = int.Parse(scorec[i].ToString());
 
-            GameObject tempN = (GameObject)Instantiate(numList[num]);
+            GameObject tempN = Instantiate(numList[num]);
             Image tempImg = tempN.GetComponent<Image>();
 
             tempN.transform.SetParent(pos1);
@@ -220,7 +220,7 @@ public class UICtrl : MonoBehaviour {
         {
             int num = int.Parse(scorec[i].ToString());
 
-            GameObject tempN = (GameObject)Instantiate(numList[num]);
+            GameObject tempN = Instantiate(numList[num]);
             Image tempImg = tempN.GetComponent<Image>();
             tempImg.color = Color.black;
             tempN.transform.SetParent(p);
