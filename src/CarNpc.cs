@@ -8,8 +8,8 @@ public class CarNpc : MonoBehaviour {
     /// Only 2 and 3 are acted on; other values leave the cube still.
     /// </summary>
     public int dir;//0up,1down,2left,3right
-    public float my_weight;
-    public float other_weight;
+    public float my_half_width;
+    public float other_half_width;
     public float end_x;
     public int score;
     // Use this for initialization
@@ -60,13 +60,13 @@ public class CarNpc : MonoBehaviour {
         if (dir == 2)
         {
             // This puts the cube just behind frontCube, spaced by both half-widths plus a 1–3 gap
-            // (the int Random.Range excludes 4). With frontCube at x=10, other_weight 1, my_weight
-            // 1.5 and a gap of 2, x is 14.5.
-            tp.x = frontCube.transform.position.x + other_weight + Random.Range(1, 4) + my_weight;
+            // (the int Random.Range excludes 4). With frontCube at x=10, other_half_width 1,
+            // my_half_width 1.5 and a gap of 2, x is 14.5.
+            tp.x = frontCube.transform.position.x + other_half_width + Random.Range(1, 4) + my_half_width;
         }
         else
         {
-            tp.x = frontCube.transform.position.x - other_weight - Random.Range(1, 4) - my_weight;
+            tp.x = frontCube.transform.position.x - other_half_width - Random.Range(1, 4) - my_half_width;
         }
         transform.position = tp;
     }

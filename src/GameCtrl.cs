@@ -22,7 +22,7 @@ public class GameCtrl : MonoBehaviour {
 
     int score;
     bool haveGrounded = false;
-    CharacterController chat_ctrl;
+    CharacterController char_ctrl;
     Vector3 startPos;
     Vector3 endPos;
     bool inCube = false;
@@ -33,7 +33,7 @@ public class GameCtrl : MonoBehaviour {
     // Use this for initialization
     void Start () {
         firstCube.transform.DOMoveZ(0, 0.2f).OnComplete(firstOutOver);
-        chat_ctrl = gameObject.GetComponent<CharacterController>();
+        char_ctrl = gameObject.GetComponent<CharacterController>();
         startPos = endPos = transform.position;
         // Ten lanes are built before the first tap.
         for (int i = 0; i < 10; i++) {
@@ -50,13 +50,13 @@ public class GameCtrl : MonoBehaviour {
         GameObject road = Instantiate(roadPrefab);
         if (lastRoad == null)
         {
-            // Lane k sits at z = k * setp, so the first lane is at 2.5, the next at 5, and so on.
-            road.transform.position = new Vector3(0, 0, setp);
+            // Lane k sits at z = k * step, so the first lane is at 2.5, the next at 5, and so on.
+            road.transform.position = new Vector3(0, 0, step);
         }
         else
         {
             Vector3 t = road.transform.position;
-            t.z = lastRoad.transform.position.z + setp;
+            t.z = lastRoad.transform.position.z + step;
             road.transform.position = t;
         }
         road.AddComponent<MoveRoad>();
@@ -70,7 +70,7 @@ public class GameCtrl : MonoBehaviour {
 
     int lastDir = 2;//0up,1down,2left,3right
     int jumpNum = 1;
-    float setp = 2.5f;
+    float step = 2.5f;
     const int incubeNum = 10;//默认cube数量
     const int randInt = 2;//每次随机范围
     void addRandomCube(GameObject road)
@@ -91,9 +91,9 @@ public class GameCtrl : MonoBehaviour {
             lastx = Random.Range(0, 20);
         }
         // Left lanes move at 2 and right lanes at 5, unless this is one of the early lanes.
-        float carSetp = 2f;
+        float carSpeed = 2f;
         if (lastDir == 3) {
-            carSetp = 5f;
+            carSpeed = 5f;
         }
         float z = road.transform.position.z;
         List<GameObject> list = new List<GameObject>();
@@ -110,7 +110,7 @@ public class GameCtrl : MonoBehaviour {
                 else {
                     r = 1;
                 }
-                carSetp = 2f;
+                carSpeed = 2f;
                 off = 1;
             }
             else
@@ -135,11 +135,11 @@ public class GameCtrl : MonoBehaviour {
             CarNpc ct = obj.AddComponent<CarNpc>();
             
             
-            ct.my_weight = bodyx;
+            ct.my_half_width = bodyx;
             ct.idx = i;
 
 
-            ct.speed = carSetp;
+            ct.speed = carSpeed;
             ct.dir = ld;
 
 
@@ -203,10 +203,10 @@ public class GameCtrl : MonoBehaviour {
             // they form a ring that reSetX keeps spaced.
             if (cube_c.idx == 0 && i == list.Count - 1) {
                 cube_c.frontCube = t;
-                cube_c.other_weight = cc.my_weight;
+                cube_c.other_half_width = cc.my_half_width;
             }else if (cube_c.idx == (i+1)) {
                 cube_c.frontCube = t;
-                cube_c.other_weight = cc.my_weight;
+                cube_c.other_half_width = cc.my_half_width;
             }
             
         }
@@ -239,7 +239,7 @@ public class GameCtrl : MonoBehaviour {
         if (inCube)
             goWithCube();
 
-        if (chat_ctrl.isGrounded)
+        if (char_ctrl.isGrounded)
         {
             moveDirection = new Vector3(0, 0, 0);
             if (!haveGrounded)
@@ -265,7 +265,7 @@ public class GameCtrl : MonoBehaviour {
         }
         //capsule & colider
         moveDirection.y -= 1;        
-        chat_ctrl.Move(moveDirection * Time.deltaTime);
+        char_ctrl.Move(moveDirection * Time.deltaTime);
 
         transform.position = new Vector3(transform.position.x, transform.position.y, Mathf.Lerp(transform.position.z, endPos.z, 0.2f));
 
@@ -298,10 +298,10 @@ public class GameCtrl : MonoBehaviour {
             transform.SetParent(null);
             print("--------------jumpNum:" + jumpNum + "---------------z:" + transform.position.z);
             paths[0] = new Vector3(transform.position.x, 0.5f, transform.position.z);
-            paths[1] = new Vector3(transform.position.x, 1.5f, transform.position.z + setp / 2);
+            paths[1] = new Vector3(transform.position.x, 1.5f, transform.position.z + step / 2);
             // The arc lands on lane jumpNum. With jumpNum 3 that is z = 7.5, half a step past a
             // peak of y 1.5.
-            paths[2] = new Vector3(transform.position.x, 0.5f, jumpNum * setp);
+            paths[2] = new Vector3(transform.position.x, 0.5f, jumpNum * step);
             // JumpEnd fires after 0.3 s. By then a landing must have set inCube.
             iTween.MoveTo(gameObject, iTween.Hash("path", paths, "movetopath", true, "orienttopath", false, "time", 0.3f, "easetype", iTween.EaseType.linear, "oncomplete", "JumpEnd"));
             inCube = false;
@@ -324,7 +324,7 @@ public class GameCtrl : MonoBehaviour {
         print("----------moveOver");
     }
 
-    void openNewPlaer() {
+    void openNewPlayer() {
         int num = PlayerPrefs.GetInt("headIdx");
         // Unlocks stop at head index 25.
         if (num < 25)
@@ -352,7 +352,7 @@ public class GameCtrl : MonoBehaviour {
         saveScore();
         if (Global.deadNum == 3)
         {
-            openNewPlaer();
+            openNewPlayer();
         }
         // Setting gameOver stops Update from taking further taps or bounds checks.
         Global.gameOver = true;
@@ -374,7 +374,7 @@ public class GameCtrl : MonoBehaviour {
     }
 
     void setEndPos() {
-        endPos = new Vector3(startPos.x, startPos.y, jumpNum * setp);
+        endPos = new Vector3(startPos.x, startPos.y, jumpNum * step);
     }
 
     void OnControllerColliderHit(ControllerColliderHit hit) {
@@ -422,7 +422,7 @@ public class GameCtrl : MonoBehaviour {
 
         // A landing within 0.2 of the cube's edge fails. With half-width 1.5, an offset of 1.3 or
         // more tips the player off toward that side.
-        if (Mathf.Abs(transform.position.x - cube.transform.position.x) >= (cpc.my_weight-0.2f)){
+        if (Mathf.Abs(transform.position.x - cube.transform.position.x) >= (cpc.my_half_width-0.2f)){
             if (transform.position.x > cube.transform.position.x) {
                 transform.DORotate(new Vector3(0, 0, -180), 1);
             }

@@ -38,8 +38,8 @@ public class RemoveTxt : MonoBehaviour {
             tempN.transform.SetParent(transform);
 
             SpriteRenderer spr = tempN.GetComponent<SpriteRenderer>();
-            Vector3 v33 = transform.position;
-            tempN.transform.position = new Vector3(v33.x + posNow, v33.y, v33.z);
+            Vector3 pos = transform.position;
+            tempN.transform.position = new Vector3(pos.x + posNow, pos.y, pos.z);
             posNow += spr.sprite.bounds.size.x;
         }
     }

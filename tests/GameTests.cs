@@ -24,7 +24,7 @@ public class GameTests
                 Assert.Equal(width == 2 ? 4 : width == 3 ? 2 : 1, c.score);
                 if (i >= 6 || k == 0) continue;
                 Assert.NotEqual(2, width);
-                Assert.Equal(1, Mathf.Abs(c.transform.position.x - cubes[k - 1].transform.position.x) - c.my_weight - c.other_weight, 3);
+                Assert.Equal(1, Mathf.Abs(c.transform.position.x - cubes[k - 1].transform.position.x) - c.my_half_width - c.other_half_width, 3);
             }
         }
         Assert.InRange(Play.All("star(Clone)").Length, 10, 30);
@@ -50,7 +50,7 @@ public class GameTests
             Engine.Frame();
         }
         Assert.InRange(x, -20, -20 + 2 / 60f);
-        float gap = first.transform.position.x - lane[9].transform.position.x - first.other_weight - first.my_weight;
+        float gap = first.transform.position.x - lane[9].transform.position.x - first.other_half_width - first.my_half_width;
         Assert.InRange(gap, 0.9f, 3.1f);
 
         Global.pause = true;
@@ -242,7 +242,7 @@ public class GameTests
         Play.Do("click go", "wait 1");
         CarNpc cube = Play.All("road(Clone)")[0].GetComponentsInChildren<CarNpc>().OrderBy(c => Mathf.Abs(c.transform.position.x)).First();
         Transform player = Play.T("Player");
-        player.position = cube.transform.position + new Vector3(side * (cube.my_weight - 0.2f + pastLimit), 1, 0);
+        player.position = cube.transform.position + new Vector3(side * (cube.my_half_width - 0.2f + pastLimit), 1, 0);
         player.gameObject.SendMessage("OnTriggerEnter", cube.transform.GetChild(0).GetComponent<Collider>());
         Play.Do("wait 0.5");
         Assert.Equal(tipAfterHalfSecond != 0, Global.gameOver);
