@@ -36,7 +36,6 @@ public class CarNpc : MonoBehaviour {
 
     void checkOut()
     {
-        float off = 0;
         switch (dir) {
             case 2:
 

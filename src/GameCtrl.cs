@@ -75,8 +75,6 @@ public class GameCtrl : MonoBehaviour {
     const int randInt = 2;//每次随机范围
     void addRandomCube(GameObject road)
     {
-        int num = incubeNum;
-        int ld = lastDir;
         // The gap between neighbouring cubes is 1–3 units.
         int off = Random.Range(randInt - 1, 4);
         float lastx = 0;
@@ -86,7 +84,7 @@ public class GameCtrl : MonoBehaviour {
         {
             lastx = Random.Range(-20, 0);
         }
-        else if (ld == 3)
+        else if (lastDir == 3)
         {
             lastx = Random.Range(0, 20);
         }
@@ -97,7 +95,7 @@ public class GameCtrl : MonoBehaviour {
         }
         float z = road.transform.position.z;
         List<GameObject> list = new List<GameObject>();
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < incubeNum; i++)
         {
             int r = Random.Range(0, cubeList.Length);
             // The first six lanes (totalRoadNum 0–5) use only prefabs 1 and 2, at speed 2 with a
@@ -140,7 +138,7 @@ public class GameCtrl : MonoBehaviour {
 
 
             ct.speed = carSpeed;
-            ct.dir = ld;
+            ct.dir = lastDir;
 
 
             // Points depend on the prefab index: 2 gives 1, 1 gives 2, 0 gives 4, and any other
@@ -158,7 +156,7 @@ public class GameCtrl : MonoBehaviour {
                 ct.score = 4;
             }
 
-            if (ld == 2)
+            if (lastDir == 2)
             {
                 obj.transform.position = new Vector3(lastx + bodyx, -0.505f, z);
                 ct.end_x = -20;
@@ -166,7 +164,7 @@ public class GameCtrl : MonoBehaviour {
                 // starts at -7.
                 lastx = obj.transform.position.x + bodyx + off;
             }
-            else if (ld == 3)
+            else if (lastDir == 3)
             {
                 obj.transform.position = new Vector3(lastx - bodyx, -0.505f, z);
                 ct.end_x = 20;
@@ -218,7 +216,6 @@ public class GameCtrl : MonoBehaviour {
         Transform[] tList = road.GetComponentsInChildren<Transform>();
         for (int i = 0; i < tList.Length; i++) {
             GameObject t = tList[i].gameObject;
-            CarNpc c = t.GetComponent<CarNpc>();
             if (cube_c.idx == 0 && i == tList.Length-1) {
                 cube_c.frontCube = t;
             }else if (cube_c.idx == i) {

@@ -36,10 +36,7 @@ public class LoadMyAd : MonoBehaviour {
         close.onClick.AddListener(closeAd);
         img.onClick.AddListener(goUrl);
 
-        bool b = GetNetWorkState();
-
-
-        if (b)
+        if (GetNetWorkState())
         {
             StartCoroutine(LoadTxt());
         }else
@@ -114,8 +111,7 @@ public class LoadMyAd : MonoBehaviour {
         }
         else
         {
-            string strTemp = www.text;
-            doWithTxt(strTemp);
+            doWithTxt(www.text);
         }
     }
 
